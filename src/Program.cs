@@ -1,0 +1,29 @@
+using System;
+using System.Windows.Forms;
+using System.Reflection;
+using System.IO;
+
+namespace KidSudoku
+{
+    /// <summary>
+    /// Holds the install directory and starts the main form; fpath is evaluated once on first use.
+    /// </summary>
+    static class Program
+    {
+
+        /// <summary>
+        /// CodeBase yields the assembly location, so GetDirectoryName gives its folder.
+        /// </summary>
+        public static string fpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [MTAThread]
+        static void Main()
+        {
+
+            Application.Run(new Form1());
+        }
+    }
+}
