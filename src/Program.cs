@@ -12,9 +12,9 @@ namespace KidSudoku
     {
 
         /// <summary>
-        /// CodeBase yields the assembly location, so GetDirectoryName gives its folder.
+        /// Location yields the assembly's file path (CodeBase is a file:// URI), so GetDirectoryName gives its folder.
         /// </summary>
-        public static string fpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static string fpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
         /// <summary>
         /// The main entry point for the application.
