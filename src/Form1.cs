@@ -101,13 +101,14 @@ namespace KidSudoku
 
         void Draw()
         {
+            Image[] symbols = new Image[5];
+            for (int v = 1; v < 5 && game > 0; v++)
+                symbols[v] = game == 1 ? Shape(v) : new Bitmap(Path.Combine(Program.fpath, pictures, v + ".png"));
             for (int i = 0; i < 16; i++)
             {
                 cells[i].BackColor = given[i] ? Color.LightGray : Color.White;
                 cells[i].Text = game == 0 && val[i] > 0 ? val[i].ToString() : "";
-                cells[i].Image = game == 0 || val[i] == 0 ? null
-                    : game == 1 ? Shape(val[i])
-                    : new Bitmap(Path.Combine(Program.fpath, pictures, val[i] + ".png"));
+                cells[i].Image = symbols[val[i]];
             }
         }
 
